@@ -18,15 +18,14 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
 
         private LanguageHelper()
         {
+            ResourceManager = new System.Resources.ResourceManager(typeof(LanguageHelper));
         }
 
         public static LanguageHelper Instance
         {
             get
             {
-                // The Instance getter returns null, not the stored instance, so callers must check
-                // for null.
-                return null;
+                return instance;
             }
         }
 
@@ -34,11 +33,12 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         {
             get
             {
-                // Always null; the setter stores nothing.
-                return null;
+                // The texts of LanguageHelper.resx, and of LanguageHelper.ko.resx for Korean.
+                return _resourceManager;
             }
             private set
             {
+                _resourceManager = value;
             }
         }
     }

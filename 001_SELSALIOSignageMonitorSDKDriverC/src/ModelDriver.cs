@@ -1,4 +1,6 @@
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
+using SELSALIO.SignageMonitor.SDK.Core.NetworkManager;
+using SELSALIO.SignageMonitor.SDK.Core.SerialManager;
 using SELSALIO.SignageMonitor.SDK.Driver.CommonDriver.Features;
 
 namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
@@ -32,8 +34,6 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
                             break;
                     }
                     break;
-                // The session, MAC registration, monitor list and recovery list methods below are
-                // empty, so calling them has no effect and leaves res unchanged.
                 default:
                     break;
             }
@@ -50,7 +50,11 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void StartSession(MDMControlRequest req, ref MDMControlResponse res)
         {
-
+            // a serial request opens the shared port, a network request starts the monitor's session
+            if (req.SerialInterface != null)
+                res.Successful = SerialHandler.StartSession(req.SerialInterface);
+            else
+                res.Successful = NetworkHandler.StartSession(req.NetworkInterface);
         }
 
         /// <summary>
@@ -64,7 +68,13 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void StopSession(MDMControlRequest req, ref MDMControlResponse res)
         {
-            
+            if (req.SerialInterface != null)
+            {
+                SerialHandler.StopSession();
+                res.Successful = true;
+            }
+            else
+                res.Successful = NetworkHandler.StopSession(req.NetworkInterface);
         }
 
         /// <summary>
@@ -78,7 +88,11 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void RegisterMACAddr(MDMControlRequest req, ref MDMControlResponse res)
         {
-
+            // the monitor's answer is in res.Data; its session then takes the MAC address
+            NetworkHandler.RegisterMACAddress(req.NetworkInterface, ref res);
+            res.Successful = res.Data.Data != null;
+            if (res.Successful)
+                NetworkHandler._hServer.AddMACAddress(req.NetworkInterface, ref res);
         }
 
         /// <summary>
@@ -92,7 +106,8 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void CheckMonitorList(MDMControlRequest req, ref MDMControlResponse res)
         {
-           
+            NetworkHandler.CheckMNTList(req.NetworkInterface, ref res);
+            res.Successful = res.Data.Command == MdmCommand.MNTListResponse;
         }
 
         /// <summary>
@@ -103,7 +118,7 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void AddRecoveryList(NetworkInterface inf)
         {
-           
+            NetworkHandler.AddRecoveryList(inf);
         }
 
         /// <summary>
@@ -114,7 +129,7 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void DeleteRecoveryList(NetworkInterface inf)
         {
-           
+            NetworkHandler.DelRecoveryList(inf);
         }
 
         /// <summary>
@@ -125,7 +140,7 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver
         /// </param>
         public static void UpdateRecoveryList(NetworkInterface inf)
         {
-           
+            NetworkHandler.UpdateRecoveryList(inf);
         }
     }
 }

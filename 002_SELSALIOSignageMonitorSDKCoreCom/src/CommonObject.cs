@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Net.Sockets;
 
@@ -159,6 +160,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 		// Control property
 		private bool isUpdateStatus;						// Update Status Flag
 		private string isSendStatus;						// String for Display Main Form Status
+		private Enum.State status = Enum.State.Disconnected;	// session state of the monitor
+		private List<System.Net.IPAddress> fixIPList = new List<System.Net.IPAddress>();
+		private List<System.Net.IPAddress> noFixIPList = new List<System.Net.IPAddress>();
 		#endregion
 
 		#region Properties
@@ -172,6 +176,15 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 		{
 			get { return ipAddress; }
 			set { ipAddress = value; }
+		}
+
+		/// <summary>
+		/// The same address as IPAddress, as an IPAddress object.
+		/// </summary>
+		public System.Net.IPAddress IP
+		{
+			get { return ipAddress == null ? null : System.Net.IPAddress.Parse(ipAddress); }
+			set { ipAddress = value == null ? null : value.ToString(); }
 		}
 
 		public string MACAddress
@@ -189,6 +202,15 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 		public int ControlPort
 		{
 			get { return controlPort; }
+			set { controlPort = value; }
+		}
+
+		/// <summary>
+		/// The monitor's TCP port for direct requests: ControlPort, or DEFAULT_PORT_NUM while that is unset.
+		/// </summary>
+		public int Port
+		{
+			get { return controlPort != 0 ? controlPort : Constants.DEFAULT_PORT_NUM; }
 			set { controlPort = value; }
 		}
 
@@ -243,9 +265,33 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 			get { return isSendStatus; }
 			set { isSendStatus = value; }
 		}
+
+		public Enum.State Status
+		{
+			get { return status; }
+			set { status = value; }
+		}
+
+		public List<System.Net.IPAddress> FixIPList
+		{
+			get { return fixIPList; }
+		}
+
+		public List<System.Net.IPAddress> NoFixIPList
+		{
+			get { return noFixIPList; }
+		}
 		#endregion
 
 		#region Methods
+		/// <summary>
+		/// Forgets the known state of the monitor, so that it is learnt again.
+		/// </summary>
+		public void ResetWakeUp()
+		{
+			status = Enum.State.Disconnected;
+		}
+
 		public override string ToString()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -314,9 +360,45 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 			get { return command; }
 			set { command = value; }
 		}
+
+		/// <summary>
+		/// Control request or monitor search
+		/// </summary>
+		private MDMMessageType messageType;
+		public MDMMessageType MessageType
+		{
+			get { return messageType; }
+			set { messageType = value; }
+		}
+
+		/// <summary>
+		/// Keyword of a monitor search
+		/// </summary>
+		private string searchKeyword;
+		public string SearchKeyword
+		{
+			get { return searchKeyword; }
+			set { searchKeyword = value; }
+		}
+
+		/// <summary>
+		/// Time-out of a monitor search, in milliseconds
+		/// </summary>
+		private int timeOut;
+		public int TimeOut
+		{
+			get { return timeOut; }
+			set { timeOut = value; }
+		}
 		#endregion
 
 		#region Properties(Feature)
+		/// <summary>
+		/// Feature and function of the command (SW, GET_SW_VERSION)
+		/// </summary>
+		public ControlParam1 controlParam1;
+		public ControlParam2 controlParam2;
+
 		/// <summary>
 		/// Monitor의 기능 (Power, Control등)
 		/// </summary>
@@ -486,6 +568,26 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
 		{
 			get { return settings; }
 			set { settings = value; }
+		}
+
+		/// <summary>
+		/// Value that the monitor answered (software version, found monitors)
+		/// </summary>
+		private string value;
+		public string Value
+		{
+			get { return value; }
+			set { this.value = value; }
+		}
+
+		/// <summary>
+		/// Answer of MAC registration and monitor list requests
+		/// </summary>
+		private ResponseData data = new ResponseData();
+		public ResponseData Data
+		{
+			get { return data; }
+			set { data = value; }
 		}
 	}
 	#endregion

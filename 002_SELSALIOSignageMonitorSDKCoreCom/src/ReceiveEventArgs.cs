@@ -13,6 +13,16 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
         private int packetObjectOption;
         private NetworkInterface netInterface;
         private ProgressPacket pProgress; 
+        private object data;
+        private System.Net.IPAddress ip;
+        private int port;
+
+        /// <summary>
+        /// A received packet: Data is the parsed response, IP and Port its sender.
+        /// </summary>
+        public ReceiveEventArgs()
+        {
+        }
 
         public ReceiveEventArgs(string s, int v, int o)
         {
@@ -35,5 +45,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
         public int PacketObjectOption { get => packetObjectOption; set => packetObjectOption = value; }
         public NetworkInterface NetInterface { get => netInterface; set => netInterface = value; }
         public ProgressPacket ProgressPacket { get => pProgress; set => pProgress = value; }
+        public object Data { get => data; set => data = value; }
+        public System.Net.IPAddress IP { get => ip; set => ip = value; }
+        public int Port { get => port; set => port = value; }
     }
 }

@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using SELSALIO.SignageMonitor.SDK.Core.CommonDriver;
 using SELSALIO.SignageMonitor.SDK.Core.LogManager;
 using SELSALIO.SignageMonitor.SDK.Core.IPlugIn;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
+using SELSALIO.SignageMonitor.SDK.Core.NetworkManager;
 
 namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 {
@@ -27,10 +31,12 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				onMonitorEventOccurred += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				onMonitorEventOccurred -= value;
 			}
 		}
 
@@ -56,39 +62,78 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private ModelDriverManager()
 		{
+			_loadedPlugins = new List<DriverPlugInWrapper>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitMDM()
 		{
+			this.LoadPlugins();
 		}
 
+		/// <summary>
+		/// Starts the monitor server and the control session of each listed monitor.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitServer(List<NetworkInterface> list)
 		{
+			new NetworkHandler().StartServer(list);
+			foreach (NetworkInterface inf in list)
+			{
+				NetworkHandler.InitStartSession(inf);
+			}
 		}
 
+		/// <summary>
+		/// Stops the monitors' sessions and the server.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Stop()
 		{
+			List<NetworkInterface> monitors = NetworkHandler._hServer.GetRecoveryList();
+			NetworkHandler._hServer.ClearRecoveryList();
+			foreach (NetworkInterface inf in monitors)
+			{
+				SocketAsyncEventArgs session = NetworkHandler._hServer.GetCurrentNetworkInfo(inf);
+				if (session != null)
+				{
+					session.Dispose();
+					NetworkHandler.InitStopSession(inf);
+				}
+			}
+			NetworkHandler._hServer.Close();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetModelList()
 		{
-			return null;
+			lock (this._lock)
+			{
+				return this._loadedPlugins.SelectMany(plugin => plugin.GetSupportModels()).Distinct().ToList();
+			}
 		}
 
+		/// <summary>
+		/// Features of the model from the plug-in that supports it, or null.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetFeatureList(string modelName)
 		{
-			return null;
+			lock (this._lock)
+			{
+				DriverPlugInWrapper plugin = this._loadedPlugins.FirstOrDefault(p => p.IsModelSupported(modelName));
+				return plugin == null ? null : plugin.GetSupportFeatures(modelName);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetAllowedSoftwareVersion(string modelName)
 		{
-			return null;
+			lock (this._lock)
+			{
+				DriverPlugInWrapper plugin = this._loadedPlugins.FirstOrDefault(p => p.IsModelSupported(modelName));
+				return plugin == null ? null : plugin.GetAllowedSoftwareVersion(modelName);
+			}
 		}
 
 		/// <summary>
@@ -103,7 +148,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			try
 			{
 				// A null request or a null target model yields null rather than an exception.
-				if (request == null || request.TargetModel == null)
+				if (request == null || request.ModelName == null)
 				{
 					result = null;
 				}
@@ -122,7 +167,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 							{
 								// Only the first matching plug-in is asked; returning from inside
 								// the lock block still releases the lock.
-								if (this._loadedPlugins[k].IsModelSupported(request.TargetModel))
+								if (this._loadedPlugins[k].IsModelSupported(request.ModelName))
 								{
 									result = this._loadedPlugins[k].GetParametersOfFeature(request);
 									return result;
@@ -167,12 +212,13 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 				mDMControlRequest.MessageType = MDMMessageType.RequestSearch;
 				mDMControlRequest.SearchKeyword = keyword;
 				mDMControlRequest.TimeOut = timeOut;
+				mDMControlRequest.NetworkInterface = new NetworkInterface() { Port = port };
 				MDMControlResponse mDMControlResponse = new MDMControlResponse();
 				// The search is sent once per listed model, and the results of both queries are
 				// combined into one list.
-				mDMControlRequest.TargetModel = "GP4_FHD_32";
+				mDMControlRequest.ModelName = "GP4_FHD_32";
 				this.Request(mDMControlRequest, ref mDMControlResponse);
-				if (mDMControlResponse.State == MDMControlResponse.DataState.Success)
+				if (mDMControlResponse.Successful)
 				{
 					// A Value of "A,B" adds two entries, "A" and "B"; an empty Value adds one
 					// empty string.
@@ -183,9 +229,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 				}
 				// The same response object is passed again, so its State and Value carry over from
 				// the first query unless the plug-in overwrites them.
-				mDMControlRequest.TargetModel = "GP4_UHD_43";
+				mDMControlRequest.ModelName = "GP4_UHD_43";
 				this.Request(mDMControlRequest, ref mDMControlResponse);
-				if (mDMControlResponse.State == MDMControlResponse.DataState.Success)
+				if (mDMControlResponse.Successful)
 				{
 					list.AddRange(mDMControlResponse.Value.Split(new char[]
 					{
@@ -235,7 +281,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 						{
 							// The first plug-in that claims the model handles the request and the
 							// loop stops, so plug-in order decides which driver wins.
-							if (this._loadedPlugins[k].IsModelSupported(req.TargetModel))
+							if (this._loadedPlugins[k].IsModelSupported(req.ModelName))
 							{
 								this._loadedPlugins[k].Request(req, ref res);
 								break;
@@ -257,24 +303,65 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 		}
 
+		/// <summary>
+		/// Creates each IDriverPlugIn class of the assemblies in the manager's folder.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadModelPlugins()
 		{
+			string folder = Path.GetDirectoryName(typeof(ModelDriverManager).Assembly.Location);
+			foreach (string file in Directory.GetFiles(folder, "*.dll"))
+			{
+				Type[] types;
+				try
+				{
+					types = Assembly.LoadFrom(file).GetTypes();
+				}
+				catch (ReflectionTypeLoadException ex)
+				{
+					types = ex.Types.Where(t => t != null).ToArray();
+				}
+				catch (Exception)
+				{
+					continue;
+				}
+				foreach (Type type in types.Where(t => typeof(IDriverPlugIn).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract))
+				{
+					DriverPlugInWrapper plugin = new DriverPlugInWrapper((IDriverPlugIn)Activator.CreateInstance(type));
+					plugin.OnMonitorEventOccurred += this.plugin_OnMonitorEventOccurred;
+					plugin.Initialize(type.Assembly);
+					this._loadedPlugins.Add(plugin);
+				}
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadPlugins()
 		{
+			lock (this._lock)
+			{
+				if (this._loadedPlugins.Count == 0)
+				{
+					this.LoadModelPlugins();
+				}
+			}
 		}
 
+		// a plug-in's monitor event goes on to the caller's handlers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void plugin_OnMonitorEventOccurred(object sender, EventArgs e)
 		{
+			EventHandler handler = this.onMonitorEventOccurred;
+			if (handler != null)
+			{
+				handler(sender, e);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RegisterEventHandler(ref EventHandler e)
 		{
+			this.OnMonitorEventOccurred += e;
 		}
 	}
 }
@@ -291,10 +378,12 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				onMonitorEventOccurred += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				onMonitorEventOccurred -= value;
 			}
 		}
 
@@ -312,19 +401,19 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetSupportModels()
 		{
-			return null;
+			return this._plugin.GetSupportModels();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetSupportFeatures(string modelName)
 		{
-			return null;
+			return this._plugin.GetSupportFeatures(modelName);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetAllowedSoftwareVersion(string modelName)
 		{
-			return null;
+			return this._plugin.GetAllowedSoftwareVersion(modelName);
 		}
 
 		/// <summary>
@@ -357,8 +446,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsModelSupported(string modelName)
 		{
-			// Always true, so the first loaded plug-in handles every model passed to the manager.
-			return true;
+			// The plug-in names model families: GP4_FHD_32 is supported when GP4 is.
+			return this._plugin.GetSupportModels().Contains(modelName.Split('_')[0]);
 		}
 
 		/// <summary>
@@ -388,16 +477,26 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Initialize(Assembly assembly)
 		{
+			this._plugin.OnMonitorEventOccurred += this.plugin_OnMonitorEventOccurred;
+			this._plugin.Initialize();
+			Logger.Instance.Debug("Driver plug-in loaded from " + assembly.FullName);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Release()
 		{
+			this._plugin.OnMonitorEventOccurred -= this.plugin_OnMonitorEventOccurred;
+			this._plugin.Release();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void plugin_OnMonitorEventOccurred(object sender, EventArgs e)
 		{
+			EventHandler handler = this.onMonitorEventOccurred;
+			if (handler != null)
+			{
+				handler(sender, e);
+			}
 		}
 	}
 }

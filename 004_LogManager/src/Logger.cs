@@ -2,7 +2,7 @@ using System.IO;
 using log4net;
 using log4net.Config;
 
-namespace LogManager
+namespace SELSALIO.SignageMonitor.SDK.Core.LogManager
 {
     public sealed class Logger
     {
@@ -20,11 +20,26 @@ namespace LogManager
 
         private Logger()
         {
+            logger = log4net.LogManager.GetLogger(typeof(Logger));
         }
-        public static Logger Instance {get{return null;}}
+        public static Logger Instance {get{return instance;}}
         public void Debug(string message)
         {
-            
+            logger.Debug(message);
+        }
+
+        /// <summary>
+        /// The SDK's log4net logger.
+        /// </summary>
+        public static ILog Log { get { return instance.logger; } }
+
+        /// <summary>
+        /// Writes the message and its arguments as they are, at the given level, marked with the domain.
+        /// </summary>
+        public static void WriteLog(MessageLevel level, LogDomain domain, string message, object[] args)
+        {
+            string line = string.Format("[{0}] {1} {2}", domain, message, string.Join(" ", args ?? new object[0]));
+            Log.Logger.Log(typeof(Logger), Log.Logger.Repository.LevelMap[level.ToString()], line, null);
         }
     }
 }

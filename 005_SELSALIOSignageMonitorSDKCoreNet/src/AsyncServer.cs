@@ -6,7 +6,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Runtime.InteropServices;
+using System.Text;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
+using Enum = SELSALIO.SignageMonitor.SDK.Core.CommonObject.Enum;
+using SELSALIO.SignageMonitor.SDK.Core.LogManager;
 
 namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 {
@@ -94,36 +97,124 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         // for Auto-Recoveryy
         List<NetworkInterface> _recoveryList;    // 초기 조사 목록 vs 변경 사항 확인 및 체크(for infobranch & playbranch)
 
+        // monitor sessions by monitor address
+        internal Dictionary<NetworkInterface, AsyncUserToken> ClientSessions { get; private set; }
+
+        private class AddressComparer : IEqualityComparer<NetworkInterface>
+        {
+            public bool Equals(NetworkInterface x, NetworkInterface y) { return x.IPAddress == y.IPAddress; }
+            public int GetHashCode(NetworkInterface inf) { return (inf.IPAddress ?? "").GetHashCode(); }
+        }
+
         /// <summary>
         /// constructor
         /// </summary>
         public AsyncServer()
         {            
-           
+            _mList = new List<SocketAsyncEventArgs>();
+            _recoveryList = new List<NetworkInterface>();
+            ClientSessions = new Dictionary<NetworkInterface, AsyncUserToken>(new AddressComparer());
         }
 
+        // Windows takes the TcpKeepAlive buffer through IOControl; elsewhere the same times are socket options
         public int SetKeepAliveValue(Socket Socket, bool On_Off, uint KeepaLiveTime, uint KeepaLiveInterval)
         {
-            
+            if (OperatingSystem.IsWindows())
+            {
+                TcpKeepAlive keepAlive = new TcpKeepAlive { On_Off = On_Off ? 1u : 0u, KeepaLiveTime = KeepaLiveTime, KeepaLiveInterval = KeepaLiveInterval };
+                byte[] buffer = new byte[12];
+                unsafe
+                {
+                    for (int i = 0; i < buffer.Length; i++)
+                        buffer[i] = keepAlive.Byte[i];
+                }
+                return Socket.IOControl(IOControlCode.KeepAliveValues, buffer, null);
+            }
+            Socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, On_Off);
+            Socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveTime, (int)Math.Max(1, KeepaLiveTime / 1000));
+            Socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.TcpKeepAliveInterval, (int)Math.Max(1, KeepaLiveInterval / 1000));
             return 0;
+        }
+
+        /// <summary>
+        /// Starts listening on SERVER_PORT_NUM for the monitors of the list; a running server takes them into its recovery list.
+        /// </summary>
+        public void RunServer(List<NetworkInterface> addrList)
+        {
+            if (m_readWritePool == null)
+                Initialize(addrList, Constants.NUM_CONNECTIONS, Constants.RECEIVE_BUFF_SIZE);
+            else
+                addrList.ForEach(AddRecoveryList);
+            if (listenSocket == null)
+            {
+                Start(new IPEndPoint(IPAddress.Any, Constants.SERVER_PORT_NUM));
+                RecoveryThreadStart();
+            }
+        }
+
+        /// <summary>
+        /// Stops listening and ends every session; nothing is recovered afterwards.
+        /// </summary>
+        public void Close()
+        {
+            if (listenSocket != null)
+            {
+                listenSocket.Close();
+                listenSocket = null;
+            }
+            ClearRecoveryList();
+            GetMNTList().ForEach(CloseClientSocket);
         }
 
         public void Initialize(List<NetworkInterface> addrList, int numConnections, int receiveBufferSize)
         {
-            
+            m_numConnections = numConnections;
+            m_receiveBufferSize = receiveBufferSize;
+            m_bufferManager = new BufferManager(receiveBufferSize * numConnections * opsToPreAlloc, receiveBufferSize);
+            m_readWritePool = new SocketAsyncEventArgsPool(numConnections);
+            m_maxNumberAcceptedClients = new Semaphore(numConnections, numConnections);
+            m_bufferManager.InitBuffer();
+            for (int i = 0; i < numConnections; i++)
+            {
+                SocketAsyncEventArgs readWriteEventArg = new SocketAsyncEventArgs();
+                readWriteEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(IO_Completed);
+                readWriteEventArg.UserToken = new AsyncUserToken();
+                m_bufferManager.SetBuffer(readWriteEventArg);
+                m_readWritePool.Push(readWriteEventArg);
+            }
+            ClearRecoveryList();
+            addrList.ForEach(AddRecoveryList);
         }
 
-        // recovery
+        // recovery: a lost monitor of the recovery list gets its session started again
         public void RecoveryThreadStart()
         {
-           
+            arSession = new AutoRecoverySession(this, _recoveryList);
+            arSession._initRecoveryEvent += (sender, e) =>
+            {
+                if (NetworkHandler.InitStartSession(e.NetInterface))
+                    NetworkHandler.RecoverySession(e.NetInterface);
+            };
+            arSessionThread = new Thread(arSession.DoWork);
+            arSessionThread.IsBackground = true;
+            arSessionThread.Start();
         }
 
         // This method is called whenever a receive or send opertion is completed on a socket 
         // 비동기 처리 완료 이벤트 핸들러 소켓에 대한 postback : 클라이언트와 cs 가 세션이 연결되었을때
         void IO_Completed(object sender, SocketAsyncEventArgs e)
         {
-           
+            switch (e.LastOperation)
+            {
+                case SocketAsyncOperation.Receive:
+                    ProcessReceive(e);
+                    break;
+                case SocketAsyncOperation.Send:
+                    ProcessSend(e);
+                    break;
+                default:
+                    throw new ArgumentException("The last operation completed on the socket was not a receive or send");
+            }
         }
          
         // Starts the server such that it is listening for 
@@ -137,7 +228,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             listenSocket = new Socket(localEndPoint.AddressFamily, SocketType.Stream,
                 ProtocolType.Tcp);
             // Unrestricted lets the listener accept connections from any network scope, not only
-            // the local subnet. This setting does not apply to UDP sockets.
+            // the local subnet. This setting does not apply to UDP sockets, and only Windows has it.
+            if (OperatingSystem.IsWindows())
             listenSocket.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);  // Udp에서는 동작안함 : 전송보호레벨(미지정, 평문, 암호화, 최대단계-기본값) 약한단계의 경우 속도가 빠르다
             // Bind must come before Listen; Listen on an unbound socket throws.
             listenSocket.Bind(localEndPoint);
@@ -206,7 +298,55 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         //<param name="e">Socket information for the accepted socket.</param> 
         private void ProcessAccept(SocketAsyncEventArgs e)
         {
-        
+            if (e.SocketError != SocketError.Success)
+            {
+                // the listener was closed
+                m_maxNumberAcceptedClients.Release();
+                return;
+            }
+            Socket client = e.AcceptSocket;
+            Interlocked.Increment(ref m_numConnectedSockets);
+            SocketAsyncEventArgs readEventArgs;
+            lock (m_readWritePool) readEventArgs = m_readWritePool.Pop();
+            AsyncUserToken token = new AsyncUserToken(client);
+            readEventArgs.UserToken = token;
+            readEventArgs.AcceptSocket = client;
+            NetworkInterface inf = new NetworkInterface() { IPAddress = ((IPEndPoint)client.RemoteEndPoint).Address.ToString(), ConnectionType = "NETWORK" };
+
+            _rwLock.AcquireWriterLock(Timeout.Infinite);
+            try
+            {
+                // a monitor of the recovery list keeps its entry; a new one joins the list
+                if (checkRecoveryList(inf))
+                    inf = _recoveryList.Find(n => n.IPAddress == inf.IPAddress);
+                else
+                    _recoveryList.Add(inf);
+                token.Interface = inf;
+                // a new session of the same monitor replaces the old one
+                AsyncUserToken old;
+                if (ClientSessions.TryGetValue(inf, out old))
+                    old.Server.Close();
+                ClientSessions[inf] = token;
+                _mList.Add(readEventArgs);
+            }
+            finally
+            {
+                _rwLock.ReleaseWriterLock();
+            }
+
+            SetKeepAliveValue(client, true, Constants.KEEP_ALIVE_TIME, Constants.KEEP_ALIVE_INTERVAL);
+            ProcessRegisterForClientSocket(inf);
+            try
+            {
+                if (!client.ReceiveAsync(readEventArgs))
+                    ProcessReceive(readEventArgs);
+            }
+            catch (ObjectDisposedException)
+            {
+                RecycleClient(readEventArgs);
+            }
+
+            StartAccept(e);
         }
 
         /// <summary>
@@ -217,8 +357,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         /// <returns></returns>
         private bool checkRecoveryList(NetworkInterface inf)
         {
-
-            return true;
+            return _recoveryList.Exists(n => n.IPAddress == inf.IPAddress);
         }
 
 
@@ -230,7 +369,66 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         // <param name="e">SocketAsyncEventArg associated with the completed receive operation</param>
         private void ProcessReceive(SocketAsyncEventArgs e)
         {
-           
+            AsyncUserToken token = (AsyncUserToken)e.UserToken;
+            try
+            {
+                do
+                {
+                    if (e.BytesTransferred == 0 || e.SocketError != SocketError.Success)
+                    {
+                        RecycleClient(e);
+                        return;
+                    }
+                    token.Pending.AddRange(new ArraySegment<byte>(e.Buffer, e.Offset, e.BytesTransferred));
+                    // every whole frame received so far; the rest waits for the next receive
+                    byte[] pending = token.Pending.ToArray();
+                    int used = 0;
+                    while (pending.Length - used >= 5 && pending.Length - used >= 5 + BitConverter.ToInt32(pending, used + 1))
+                    {
+                        int size = 5 + BitConverter.ToInt32(pending, used + 1);
+                        ProcessFrame(token, Encoding.Latin1.GetString(pending, used, size));
+                        used += size;
+                    }
+                    token.Pending.RemoveRange(0, used);
+                } while (!token.Server.ReceiveAsync(e));
+            }
+            catch (ObjectDisposedException)
+            {
+                RecycleClient(e);
+            }
+        }
+
+        private void ProcessFrame(AsyncUserToken token, string frame)
+        {
+            try
+            {
+                CommandResponse response = ProtocolParser.Parse(frame);
+                if (response is MNTCommandResponse)
+                    ((MNTCommandResponse)response).inf = token.Interface;
+                IPEndPoint remote = (IPEndPoint)token.Server.RemoteEndPoint;
+                ReceiveEventArgs args = new ReceiveEventArgs(frame, token.Interface.CommunicationVersion, token.PacketObjectOption) { Data = response, IP = remote.Address, Port = remote.Port, NetInterface = token.Interface };
+                OnReceiveDataEvent(args);
+                if (response is DiagnosisCommandResponse)
+                    OnReceiveDiagnosisEvent(args);
+                if (response is TFCommandResponse)
+                    OnReceiveFileTransferEvent(args);
+            }
+            catch (Exception ex)
+            {
+                Logger.Log.Error("Received frame not handled", ex);
+            }
+        }
+
+        // the session's receive has ended: its args go back to the pool
+        private void RecycleClient(SocketAsyncEventArgs e)
+        {
+            CloseClientSocket(e);
+            Interlocked.Decrement(ref m_numConnectedSockets);
+            ((AsyncUserToken)e.UserToken).Pending.Clear();
+            e.AcceptSocket = null;
+            m_bufferManager.ResetBuffer(e);
+            lock (m_readWritePool) m_readWritePool.Push(e);
+            m_maxNumberAcceptedClients.Release();
         }
 
         /// <summary>
@@ -239,7 +437,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         /// <param name="e"></param>
         private void ProcessSend(SocketAsyncEventArgs e)
         {
-           
+            if (e.SocketError != SocketError.Success)
+                ((AsyncUserToken)e.UserToken).Server.Close();
+            e.Dispose();
         }
 
         // LINGER
@@ -251,35 +451,85 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         // 에러발생 또는 클라이언트와 연결이 끊어졌을때
         public void CloseClientSocket(SocketAsyncEventArgs e)
         {
-           
+            AsyncUserToken token = (AsyncUserToken)e.UserToken;
+            _rwLock.AcquireWriterLock(Timeout.Infinite);
+            try
+            {
+                _mList.Remove(e);
+                AsyncUserToken current;
+                if (token.Interface != null && ClientSessions.TryGetValue(token.Interface, out current) && current == token)
+                {
+                    ClientSessions.Remove(token.Interface);
+                    token.Interface.Status = Enum.State.Disconnected;
+                }
+            }
+            finally
+            {
+                _rwLock.ReleaseWriterLock();
+            }
+            try
+            {
+                token.Server.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+            }
+            token.Server.Close();
+        }
+
+        private AsyncUserToken FindSession(NetworkInterface inf)
+        {
+            _rwLock.AcquireReaderLock(Timeout.Infinite);
+            try
+            {
+                AsyncUserToken token;
+                return ClientSessions.TryGetValue(inf, out token) ? token : null;
+            }
+            finally
+            {
+                _rwLock.ReleaseReaderLock();
+            }
         }
 
         // MAC주소 기반으로 wdm 드라이버에 접속을 요청
         // read lock 사용, 스턴 발생시 즉시 알림
         public void ProcessRegisterForClientSocket(NetworkInterface clientInfo)
         {
-            
+            clientInfo.InitConnection = true;
+            clientInfo.Status = Enum.State.Connected;
         }
 
         // wdm 드라이버에 상태정보 갱신을 요청
         // write lock 사용, 스턴 발생시 즉시 알림
         public void UpdateStatusInfo(NetworkInterface inf)
         {
-            
+            inf.Status = FindSession(inf) != null ? Enum.State.Connected : Enum.State.Disconnected;
         }
 
         // 제어 메시지 송신
         public void ProcessSendData(NetworkInterface inf, byte[] data)
         {
-            
+            AsyncUserToken token = FindSession(inf);
+            if (token == null)
+                return;
+            SocketAsyncEventArgs sendEventArgs = new SocketAsyncEventArgs();
+            sendEventArgs.SetBuffer(data, 0, data.Length);
+            sendEventArgs.UserToken = token;
+            sendEventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(IO_Completed);
+            if (!token.Server.SendAsync(sendEventArgs))
+                ProcessSend(sendEventArgs);
         }
         
         // 현재 MAC 변경이벤트를 전달하기 위해 .Dispose() or GC method  needed!
         // If don't care events, just free the SocketAsyncEvenrArgs object and RETURN
         public SocketAsyncEventArgs GetCurrentNetworkInfo(NetworkInterface req)
         {
-            // Callers own the returned args and must dispose of it when they are done with it.
-            return null;
+            // Callers own the returned args and must dispose of it when they are done with it; null
+            // when the monitor has no session.
+            AsyncUserToken token = FindSession(req);
+            if (token == null)
+                return null;
+            return new SocketAsyncEventArgs() { AcceptSocket = token.Server, UserToken = token };
         }
 
 
@@ -287,38 +537,56 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         // virtual functions (참조형태만 다를 뿐 실제로는 ms의 자동으로 상속, 에이전트 포인터 f-table에서 실행시간 동적 참조로 바인딩)
         protected virtual void OnReceiveDataEvent(ReceiveEventArgs e )
         {
-            
+            EventHandler<ReceiveEventArgs> handler = ReceiveEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         // Diagnosis 이벤트 전달 : 비동기 단일 스레드, 폴링
         // virtual functions (참조형태만 다를 뿐 실제로는 ms의 자동으로 상속, 에이전트 포인터 f-table에서 실행시간 동적 참조로 바인딩)
         protected virtual void OnReceiveDiagnosisEvent(ReceiveEventArgs e)
         {
-            
+            EventHandler<ReceiveEventArgs> handler = DiagnosisEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         // FileTransfer Event : 비동기 단일 스레드, 폴링
         // virtual functions (참조형태만 다를 뿐 실제로는 ms의 자동으로 상속, 에이전트 포인터 f-table에서 실행시간 동적 참조로 바인딩)
         protected virtual void OnReceiveFileTransferEvent(ReceiveEventArgs e)
         {
-           
+            EventHandler<ReceiveEventArgs> handler = FileTransferEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         // mnt SocketAsyncEventArgs 리스트를 참조 생성 : 인메모리 알고리즘 처리 (쓰기 필요시 read 수정)
+        // the monitor's session takes info's MAC address; unsuccessful when it has no session
         public void AddMACAddress(NetworkInterface info, ref MDMControlResponse res)
         {
-            
+            AsyncUserToken token = FindSession(info);
+            if (token != null)
+                token.Interface.MACAddress = info.MACAddress;
+            res.Successful = token != null;
         }
 
         public List<SocketAsyncEventArgs> GetMNTList()
         {   
-            return null;
+            _rwLock.AcquireReaderLock(Timeout.Infinite);
+            try
+            {
+                return new List<SocketAsyncEventArgs>(_mList);
+            }
+            finally
+            {
+                _rwLock.ReleaseReaderLock();
+            }
         }
 
         // 네트워크 연결 소멸
         public void RemoveMNTItem(SocketAsyncEventArgs mnt)
         {
-            
+            CloseClientSocket(mnt);
         }
 
         // 자동 복구 프로세스 전용
@@ -327,35 +595,47 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         // 초기 연결 기록
         public List<NetworkInterface> GetRecoveryList()
         {
-            return null;
+            lock (_recoveryList) return new List<NetworkInterface>(_recoveryList);
         }
 
+        // the newest entry of an address replaces the older one
         public void AddRecoveryList(NetworkInterface inf)
         {
-           
+            lock (_recoveryList)
+            {
+                _recoveryList.RemoveAll(n => n.IPAddress == inf.IPAddress);
+                _recoveryList.Add(inf);
+            }
         }
 
         public void DeleteRecoveryList(NetworkInterface inf)
         {
-            
+            lock (_recoveryList) _recoveryList.RemoveAll(n => n.IPAddress == inf.IPAddress);
         }
 
         public void ClearRecoveryList()
         {
-            
+            lock (_recoveryList) _recoveryList.Clear();
         }
 
         // 자동 복구 전용
         // 네트워크 변경시 네트워크 정보 초기연결 기록 갱신
         public void UpdateRecoveryList(NetworkInterface inf)
         {
-            
+            lock (_recoveryList)
+            {
+                int index = _recoveryList.FindIndex(n => n.IPAddress == inf.IPAddress);
+                if (index >= 0)
+                    _recoveryList[index] = inf;
+            }
         }
 
         // 수신 패킷 대행 오브젝트의 동작 옵션 설정
         public void SetPacketObjectOption(NetworkInterface inf, int option)
         {
-           
+            AsyncUserToken token = FindSession(inf);
+            if (token != null)
+                token.PacketObjectOption = option;
         }
        }
 
@@ -383,7 +663,10 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
         public BufferManager(int totalBytes, int bufferSize)
         {
-            
+            _NumBytes = totalBytes;
+            _CurrentIndex = 0;
+            _BufferSize = bufferSize;
+            _FreeIndexPool = new Stack<int>();
         }
 
         /// <summary>
@@ -392,7 +675,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         /// <returns></returns>
         public void InitBuffer()
         {
-           
+            _Buffer = new byte[_NumBytes];
         }
 
         /// <summary>
@@ -404,6 +687,15 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         {
             // False signals that no slice remained, meaning the free stack is empty and the
             // current index has reached the total byte count.
+            if (_FreeIndexPool.Count > 0)
+            {
+                args.SetBuffer(_Buffer, _FreeIndexPool.Pop(), _BufferSize);
+                return true;
+            }
+            if (_NumBytes - _BufferSize < _CurrentIndex)
+                return false;
+            args.SetBuffer(_Buffer, _CurrentIndex, _BufferSize);
+            _CurrentIndex += _BufferSize;
             return true;
         }
 
@@ -414,12 +706,14 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         /// <param name="args"></param>
         public void FreeBuffer(SocketAsyncEventArgs args)
         {
-            
+            _FreeIndexPool.Push(args.Offset);
+            args.SetBuffer(null, 0, 0);
         }
 
+        // the args gets its whole slice back
         public void ResetBuffer(SocketAsyncEventArgs args)
         {
-            
+            args.SetBuffer(args.Offset, _BufferSize);
         }
     }
 }

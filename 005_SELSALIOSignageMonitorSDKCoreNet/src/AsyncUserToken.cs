@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net.Sockets;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
 
@@ -19,15 +20,19 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         /// Behind PacketObjectOption; its value is reset when the MNT entry is removed.
         /// </summary>
         private int _DeviceLostOption;         // Reset when MNT is deleted
+        private Socket _Server;                // socket of the monitor's session
+        private List<byte> _Pending = new List<byte>();  // received bytes of a frame not yet whole
 
         public AsyncUserToken() { }
         
         public AsyncUserToken(Socket socket)
         {
-           
+            _Server = socket;
         }
 
         public NetworkInterface Interface { get { return _Interface; }	set { _Interface = value; } }
         public int PacketObjectOption { get { return _DeviceLostOption; } set { _DeviceLostOption = value; } }
+        public Socket Server { get { return _Server; } }
+        public List<byte> Pending { get { return _Pending; } }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
 using System.Timers;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
 
@@ -34,30 +35,67 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 
         public AutoRecoverySession(AsyncServer handle, List<NetworkInterface> addrList)
         {
-            
+            _handle = handle;
+            initList = addrList;
+            if (aConnectionTimer != null)
+                aConnectionTimer.Dispose();
+            aConnectionTimer = new System.Timers.Timer(Constants.CONNECTION_TIMEOUT);
+            aConnectionTimer.Elapsed += OnTimedEvent;
         }
 
         public void DoWork()
         {
-            
+            aConnectionTimer.Start();
         }
 
+        // each monitor of the recovery list: UPDATE while its session is there, LOST when it is not
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
-           
+            if (isWorking || skipTimer)
+                return;
+            isWorking = true;
+            try
+            {
+                foreach (NetworkInterface inf in _handle.GetRecoveryList())
+                {
+                    SocketAsyncEventArgs current = _handle.GetCurrentNetworkInfo(inf);
+                    ReceiveEventArgs args = new ReceiveEventArgs(current == null ? NotifyHandler.LOST : "UPDATE", inf.CommunicationVersion, 0) { NetInterface = inf };
+                    if (current != null)
+                        current.Dispose();
+                    OnRecoveryEvent(args);
+                }
+            }
+            finally
+            {
+                isWorking = false;
+            }
         }
         
         // ReceiveEventArgs에 UPDATE가 아니고 LOST 이벤트 메시지이면  초기화
         // virtual functions (참조형태만 다를 뿐 실제로는 ms의 자동으로 상속, 에이전트 포인터 f-table에서 실행시간 동적 참조로 바인딩)
         protected virtual void OnRecoveryEvent(ReceiveEventArgs e)
         {
-            
+            EventHandler<ReceiveEventArgs> handler = _recoveryEvent;
+            if (handler != null)
+                handler(this, e);
+            if (e.Message == NotifyHandler.LOST)
+                OnInitRecoveryEvent(e);
         }
 
         // virtual functions (참조형태만 다를 뿐 실제로는 ms의 자동으로 상속, 에이전트 포인터 f-table에서 실행시간 동적 참조로 바인딩)
         protected virtual void OnInitRecoveryEvent(ReceiveEventArgs e)
         {
-            
+            skipTimer = true;
+            try
+            {
+                EventHandler<ReceiveEventArgs> handler = _initRecoveryEvent;
+                if (handler != null)
+                    handler(this, e);
+            }
+            finally
+            {
+                skipTimer = false;
+            }
         }
     }
 }

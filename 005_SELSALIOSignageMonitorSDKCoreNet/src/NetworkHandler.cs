@@ -7,7 +7,9 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
+using Enum = SELSALIO.SignageMonitor.SDK.Core.CommonObject.Enum;
 using Newtonsoft.Json;
+using SELSALIO.SignageMonitor.SDK.Core.LogManager;
 
 
 namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
@@ -28,6 +30,14 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         private static string _subString = string.Empty;
         private static string _ccSubString = string.Empty;
         public static AsyncServer _hServer = new AsyncServer();
+
+        static NetworkHandler()
+        {
+            NetworkHandler handler = new NetworkHandler();
+            _hServer.ReceiveEvent += handler.ReceiveDataEventHandler;
+            _hServer.DiagnosisEvent += handler.ReceiveDiagnosisEventHandler;
+            _hServer.FileTransferEvent += FileTransferEventHandler;
+        }
 
         public void StartServer(List<NetworkInterface> addrList)
         {
@@ -92,7 +102,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
         private static string FileTransferParsing(ref ReceiveEventArgs e)
         {
-            // The separator is newline, the start mark as a single character, newline; text
+            // The separator is newline, the start mark as a single character, newline; a reply
             // without it yields one part, and _subs[1] then throws, which the caller's catch
             // swallows.
             string cutString = new string(
@@ -100,7 +110,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
             if (cutString != null)
             {
-                string[] _subs = _subString.Split(new string[] { cutString }, StringSplitOptions.None);
+                string[] _subs = e.Data.ToString().Split(new string[] { cutString }, StringSplitOptions.None);
 
                 var dropWord = TransFileCommand.StartMark + TransFileCommand.SeperateMark;
                 // TrimStart removes any run of the characters in dropWord, not the exact prefix,
@@ -116,11 +126,13 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         {
             if (e.Data is ControlCommandResponse)
             {
+                _ccSubString = e.Message;
                 Logger.Log.DebugFormat(" ReceiveEventHandler  {0}", _ccSubString);
                 recEvt.Set();
             }
             else if (e.Data is DiagnosisCommandResponse)
             {
+                _subString = e.Message;
                 recEvt.Set();
             }
             else if(e.Data is MNTCommandResponse)
@@ -136,6 +148,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             {
                 recEvt.Set();
             }
+            OnReceiveDataEvent(e);
             return;
         }
 
@@ -152,7 +165,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             // The same value is used both as milliseconds for WaitOne and as the tick limit for
             // the one-second timer, so ResponseTimeout 1000 means 5000 ticks of the timer but 5000
             // ms of waiting.
-            _timeOut = ni.ResponseTimeout * 5;
+            _timeOut = ni.TimeOut * 5;
+            if (_timer != null)
+                StopTimer();
             _timer = new System.Timers.Timer(1000);
             _timer.Elapsed += OnTimedEvent;
             _timer.AutoReset = true;
@@ -199,9 +214,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             ControlCommandResponse ccResp;
             cliResponse = null;
 
-            // The command built from the code inside CheckPacketObjectOption is discarded, so a
-            // null cliCommand here still reaches BuildPacket as null.
-            result = CheckPacketObjectOption(inf, cliCommandCode, cliCommand);
+            // A null cliCommand is built from the code inside CheckPacketObjectOption.
+            result = CheckPacketObjectOption(inf, cliCommandCode, ref cliCommand);
             if (result != 0)
                 return false;
 
@@ -222,9 +236,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 // Throws KeyNotFoundException when inf has no session on the server.
                 _hServer.ClientSessions[inf].Server.Send(strBuffer);
 
-                // _timeOut is set only by StartTimer, as ResponseTimeout * 5; until then it is
-                // zero and WaitOne returns at once unless a reply is already signalled. For
-                // example, ResponseTimeout 1000 gives a 5000 ms wait.
+                // StartTimer sets _timeOut as TimeOut * 5; for example, TimeOut 1000 gives a
+                // 5000 ms wait.
+                StartTimer(inf);
                 if (recEvt.WaitOne(_timeOut) == false)
                 {
                     NotifyHandler.TimeOutHandling(inf, ConnectionType.control);
@@ -244,7 +258,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             }
         }
 
-        private static int CheckPacketObjectOption(NetworkInterface inf, string cliCommandCode, byte[] cliCommand)
+        private static int CheckPacketObjectOption(NetworkInterface inf, string cliCommandCode, ref byte[] cliCommand)
         { 
             if (cliCommand == null)
             {
@@ -279,6 +293,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 byte[] strBuffer = (byte[])ProtocolBuilder.BuildPacket(PacketType.DG, param);
                 _hServer.ClientSessions[inf].Server.Send(strBuffer);
 
+                StartTimer(inf);
                 if (recEvt.WaitOne(_timeOut) == false)
                 {
                     NotifyHandler.TimeOutHandling(inf, ConnectionType.sendData);
@@ -492,8 +507,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             if (!RequestSocket.TryCreateTcpClient(inf, out _commandClient))
                 return null;
 
-            _commandClient.ReceiveTimeout = inf.ResponseTimeout;
-            _commandClient.SendTimeout = inf.ResponseTimeout;
+            _commandClient.ReceiveTimeout = inf.TimeOut;
+            _commandClient.SendTimeout = inf.TimeOut;
 
             return _commandClient;
         }
@@ -524,6 +539,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 return false;
             }
 
+            StartTimer(inf);
             if (recEvt.WaitOne(_timeOut) == false)
             {
                 NotifyHandler.TimeOutHandling(inf, ct);
@@ -544,6 +560,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 return false;
             }
 
+            StartTimer(inf);
             if (recEvt.WaitOne(_timeOut) == false)
             {
                 ConnectionType ct = ConnectionType.control;
@@ -585,10 +602,13 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         public static bool StopSession(NetworkInterface inf)
         {
             recEvt.Reset();
+            // a stopped session is not recovered
+            _hServer.DeleteRecoveryList(inf);
             byte[] cliCommand = ControlCommand.GetCommand(MdmCommand.StopRC);
             // The send result is ignored, so a failed send surfaces only as a time-out.
             RequestSocket.Request(inf, cliCommand, out _ccSubString);
 
+            StartTimer(inf);
             if (recEvt.WaitOne(_timeOut) == false)
             {
                 ConnectionType ct = ConnectionType.control;

@@ -22,14 +22,21 @@ namespace SELSALIO.SignageMonitor.SDK.Driver.CommonDriver.Features
             SetMediaPlayerFlow((int)SoftwareControlCoomandCode.CHECK_SWVERSION, request, ref response);
         }
 
+        /// <summary>
+        /// The version in the monitor's answer ("CZ 1 OK 1.2.3" gives "1.2.3"), or null when it refused.
+        /// </summary>
         private static string ConvertSWVersionCLIToMDM(string data)
         {
-            return null;
+            int ok = data.IndexOf(" OK ");
+            return ok < 0 ? null : data.Substring(ok + 4).Trim();
         }
 
+        /// <summary>
+        /// The command that asks the monitor of that set ID for its version ("1" gives "CZ 1").
+        /// </summary>
         private static string ConvertSWVersionMDMToCLI(string data)
         {
-            return null;
+            return "CZ " + data;
         }
 
         /// <summary>
