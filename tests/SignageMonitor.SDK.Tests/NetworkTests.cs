@@ -121,6 +121,7 @@ namespace SignageMonitor.SDK.Tests
                 try
                 {
                     Assert.True(NetworkHandler.Request(first, Encoding.UTF8.GetBytes(TransFileCommand.GetCommand("Start") + " report.txt"), out response));
+                    Assert.True(Monitors.Eventually(() => transfers.Count > 0));
                 }
                 finally
                 {
