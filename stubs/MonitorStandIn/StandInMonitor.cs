@@ -55,8 +55,8 @@ namespace MonitorStandIn
 
         public void Stop()
         {
-            listener.Stop();
-            udp.Close();
+            listener?.Stop();
+            udp?.Close();
             DropSession();
             if (serial != null)
                 serial.Close();
