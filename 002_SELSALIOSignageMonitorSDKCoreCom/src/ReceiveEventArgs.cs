@@ -3,8 +3,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonObject
     using System;
 
     /// <summary>
-    /// Carries either a text message with its version and option, or a progress packet; the fields
-    /// the chosen constructor does not set stay null or zero.
+    /// Carries either a text message with its version and option, or a progress packet, or a
+    /// received packet; the fields the chosen constructor does not set stay null or zero.
     /// </summary>
     public class ReceiveEventArgs : EventArgs
     {

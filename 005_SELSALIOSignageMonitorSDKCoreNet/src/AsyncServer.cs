@@ -230,7 +230,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             // Unrestricted lets the listener accept connections from any network scope, not only
             // the local subnet. This setting does not apply to UDP sockets, and only Windows has it.
             if (OperatingSystem.IsWindows())
-            listenSocket.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);  // Udp에서는 동작안함 : 전송보호레벨(미지정, 평문, 암호화, 최대단계-기본값) 약한단계의 경우 속도가 빠르다
+                listenSocket.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);  // Udp에서는 동작안함 : 전송보호레벨(미지정, 평문, 암호화, 최대단계-기본값) 약한단계의 경우 속도가 빠르다
             // Bind must come before Listen; Listen on an unbound socket throws.
             listenSocket.Bind(localEndPoint);
             // start the server with a listen backlog of 100 connections

@@ -163,7 +163,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         public static void StartTimer(NetworkInterface ni)
         {
             // The same value is used both as milliseconds for WaitOne and as the tick limit for
-            // the one-second timer, so ResponseTimeout 1000 means 5000 ticks of the timer but 5000
+            // the one-second timer, so TimeOut 1000 means 5000 ticks of the timer but 5000
             // ms of waiting.
             _timeOut = ni.TimeOut * 5;
             if (_timer != null)

@@ -40,6 +40,22 @@ namespace SignageMonitor.SDK.Tests
             return Interface(monitor.IP.ToString(), monitor.MAC);
         }
 
+        /// <summary>
+        /// Runs the body with the server and the listed monitors' sessions started, and stops them after.
+        /// </summary>
+        public static void Serve(Action body, params NetworkInterface[] list)
+        {
+            ModelDriverManager.Instance.InitServer(new System.Collections.Generic.List<NetworkInterface>(list));
+            try
+            {
+                body();
+            }
+            finally
+            {
+                ModelDriverManager.Instance.Stop();
+            }
+        }
+
         public static bool Eventually(Func<bool> condition, int milliseconds = 5000)
         {
             Stopwatch watch = Stopwatch.StartNew();

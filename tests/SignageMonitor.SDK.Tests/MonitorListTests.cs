@@ -23,8 +23,7 @@ namespace SignageMonitor.SDK.Tests
         public void MacRegistrationTakesTheMonitorsAnswer()
         {
             NetworkInterface first = Monitors.Interface(monitors.First);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first });
-            try
+            Monitors.Serve(() =>
             {
                 MDMControlResponse response = new MDMControlResponse();
                 ModelDriver.RegisterMACAddr(new MDMControlRequest { NetworkInterface = first }, ref response);
@@ -38,19 +37,14 @@ namespace SignageMonitor.SDK.Tests
                 Assert.True(NetworkHandler.RecoverySession(first));
                 Assert.True(NetworkHandler.RecoverySession(first));
                 Assert.Equal(sent + 1, monitors.First.Received.Count(c => c == "RMA"));
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first);
         }
 
         [Fact]
         public void MonitorListDropsDuplicateEntries()
         {
             NetworkInterface first = Monitors.Interface(monitors.First), second = Monitors.Interface(monitors.Second);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first, second });
-            try
+            Monitors.Serve(() =>
             {
                 MDMControlResponse response = new MDMControlResponse();
                 ModelDriver.CheckMonitorList(new MDMControlRequest { NetworkInterface = first }, ref response);
@@ -64,19 +58,14 @@ namespace SignageMonitor.SDK.Tests
                 Assert.True(response.Successful);
                 Assert.Equal(0, response.Data.FixCount);
                 Assert.Empty(response.Data.FixIPList);
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first, second);
         }
 
         [Fact]
         public void LostMonitorOfTheListComesBackByItself()
         {
             NetworkInterface first = Monitors.Interface(monitors.First);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first });
-            try
+            Monitors.Serve(() =>
             {
                 Assert.Equal(new[] { "127.0.0.2" }, NetworkHandler._hServer.GetRecoveryList().Select(n => n.IPAddress));
                 monitors.First.DropSession();
@@ -88,11 +77,7 @@ namespace SignageMonitor.SDK.Tests
                 Assert.Empty(NetworkHandler._hServer.GetRecoveryList());
                 System.Threading.Thread.Sleep(2 * Constants.CONNECTION_TIMEOUT);
                 Assert.False(monitors.First.HasSession);
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first);
         }
 
         [Fact]

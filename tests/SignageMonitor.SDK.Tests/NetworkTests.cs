@@ -39,8 +39,7 @@ namespace SignageMonitor.SDK.Tests
         public void ServerHoldsTheSessionsUntilStopped()
         {
             NetworkInterface first = Monitors.Interface(monitors.First);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first, Monitors.Interface(monitors.Second) });
-            try
+            Monitors.Serve(() =>
             {
                 Assert.True(monitors.First.HasSession && monitors.Second.HasSession);
                 Assert.True(HasSession(first));
@@ -57,11 +56,7 @@ namespace SignageMonitor.SDK.Tests
                 ModelDriver.StartSession(request, ref response);
                 Assert.True(response.Successful);
                 Assert.True(HasSession(first));
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first, Monitors.Interface(monitors.Second));
             Assert.Empty(NetworkHandler._hServer.GetMNTList());
             Assert.True(Monitors.Eventually(() => !monitors.First.HasSession && !monitors.Second.HasSession));
         }
@@ -70,8 +65,7 @@ namespace SignageMonitor.SDK.Tests
         public void SoftwareVersionIsEachMonitorsOwn()
         {
             NetworkInterface first = Monitors.Interface(monitors.First), second = Monitors.Interface(monitors.Second);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first, second });
-            try
+            Monitors.Serve(() =>
             {
                 MDMControlResponse response = new MDMControlResponse();
                 ModelDriverManager.Instance.Request(VersionRequest(first, "GP4_FHD_32"), ref response);
@@ -89,19 +83,14 @@ namespace SignageMonitor.SDK.Tests
                 ModelDriverManager.Instance.Request(refused, ref response);
                 Assert.False(response.Successful);
                 Assert.Equal("CZ 7 NG", response.CLI);
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first, second);
         }
 
         [Fact]
         public void CommandsGetTheMonitorsAnswers()
         {
             NetworkInterface first = Monitors.Interface(monitors.First);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first });
-            try
+            Monitors.Serve(() =>
             {
                 string response;
                 Assert.True(NetworkHandler.Request(first, MdmCommand.GetStatus, null, out response));
@@ -132,11 +121,7 @@ namespace SignageMonitor.SDK.Tests
                 // StopRC sent on the session ends it
                 Assert.True(NetworkHandler.Request(first, MdmCommand.StopRC, null, out response));
                 Assert.True(Monitors.Eventually(() => !monitors.First.HasSession));
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, first);
         }
 
         [Fact]
@@ -144,8 +129,7 @@ namespace SignageMonitor.SDK.Tests
         {
             NetworkInterface absent = Monitors.Interface("127.0.0.9");
             Stopwatch watch = Stopwatch.StartNew();
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { absent });
-            try
+            Monitors.Serve(() =>
             {
                 Assert.False(NetworkHandler.StartSession(absent));
                 MDMControlResponse response = new MDMControlResponse();
@@ -153,11 +137,7 @@ namespace SignageMonitor.SDK.Tests
                 Assert.False(response.Successful);
                 Assert.Null(response.Value);
                 Assert.True(watch.ElapsedMilliseconds < 5000);
-            }
-            finally
-            {
-                ModelDriverManager.Instance.Stop();
-            }
+            }, absent);
         }
 
         [Fact]
