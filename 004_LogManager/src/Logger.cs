@@ -38,7 +38,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.LogManager
         /// </summary>
         public static void WriteLog(MessageLevel level, LogDomain domain, string message, object[] args)
         {
-            string line = string.Format("[{0}] {1} {2}", domain, message, string.Join(" ", args ?? new object[0]));
+            string line = string.Format("[{0}] {1} {2}", domain, message, string.Join(" ", args));
             Log.Logger.Log(typeof(Logger), Log.Logger.Repository.LevelMap[level.ToString()], line, null);
         }
     }

@@ -178,7 +178,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             {
                 SocketAsyncEventArgs readWriteEventArg = new SocketAsyncEventArgs();
                 readWriteEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(IO_Completed);
-                readWriteEventArg.UserToken = new AsyncUserToken();
                 m_bufferManager.SetBuffer(readWriteEventArg);
                 m_readWritePool.Push(readWriteEventArg);
             }
@@ -424,7 +423,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         {
             CloseClientSocket(e);
             Interlocked.Decrement(ref m_numConnectedSockets);
-            ((AsyncUserToken)e.UserToken).Pending.Clear();
             e.AcceptSocket = null;
             m_bufferManager.ResetBuffer(e);
             lock (m_readWritePool) m_readWritePool.Push(e);
@@ -457,11 +455,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             {
                 _mList.Remove(e);
                 AsyncUserToken current;
-                if (token.Interface != null && ClientSessions.TryGetValue(token.Interface, out current) && current == token)
-                {
+                if (ClientSessions.TryGetValue(token.Interface, out current) && current == token)
                     ClientSessions.Remove(token.Interface);
-                    token.Interface.Status = Enum.State.Disconnected;
-                }
             }
             finally
             {

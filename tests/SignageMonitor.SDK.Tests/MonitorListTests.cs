@@ -32,10 +32,11 @@ namespace SignageMonitor.SDK.Tests
                 Assert.Equal("RMA OK AA:BB:CC:DD:EE:02", response.Data.Data);
                 Assert.Contains(IPAddress.Loopback, monitors.First.Registered);
 
-                // a recovered session registers a MAC once
+                // a recovered session registers a MAC once (written so that no other test saved it)
+                NetworkInterface recovered = Monitors.Interface("127.0.0.2", "AA-BB-CC-DD-EE-02");
                 int sent = monitors.First.Received.Count(c => c == "RMA");
-                Assert.True(NetworkHandler.RecoverySession(first));
-                Assert.True(NetworkHandler.RecoverySession(first));
+                Assert.True(NetworkHandler.RecoverySession(recovered));
+                Assert.True(NetworkHandler.RecoverySession(recovered));
                 Assert.Equal(sent + 1, monitors.First.Received.Count(c => c == "RMA"));
             }, first);
         }
@@ -81,7 +82,7 @@ namespace SignageMonitor.SDK.Tests
         }
 
         [Fact]
-        public void ReportedFixedIPsJoinTheSavedMonitor()
+        public void SavedMonitorKeepsItsListsAndComesBackWithTheServer()
         {
             NetworkInterface first = Monitors.Interface(monitors.First);
             ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first });
@@ -98,6 +99,11 @@ namespace SignageMonitor.SDK.Tests
                 NetworkInterface copy = Monitors.Interface(monitors.First);
                 NetworkHandler.UpdateStatusInfo(copy);
                 Assert.Equal(SELSALIO.SignageMonitor.SDK.Core.CommonObject.Enum.State.Connected, copy.Status);
+
+                NetworkHandler._hServer.Close();
+                Assert.True(Monitors.Eventually(() => !monitors.First.HasSession));
+                NetworkHandler.RecoveryStart();
+                Assert.True(Monitors.Eventually(() => monitors.First.HasSession && NetworkHandler._hServer.GetCurrentNetworkInfo(first) != null));
             }
             finally
             {
