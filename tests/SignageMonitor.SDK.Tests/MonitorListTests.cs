@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using SELSALIO.SignageMonitor.SDK.Core.CommonObject;
 using SELSALIO.SignageMonitor.SDK.Core.DriverManager;
 using SELSALIO.SignageMonitor.SDK.Core.NetworkManager;
@@ -72,6 +73,12 @@ namespace SignageMonitor.SDK.Tests
                 monitors.First.DropSession();
                 Assert.True(Monitors.Eventually(() => NetworkHandler._hServer.GetCurrentNetworkInfo(first) == null));
                 Assert.True(Monitors.Eventually(() => monitors.First.HasSession && NetworkHandler._hServer.GetCurrentNetworkInfo(first) != null));
+
+                // and so when the SDK removes it from its list
+                SocketAsyncEventArgs session = Assert.Single(NetworkHandler._hServer.GetMNTList());
+                NetworkHandler._hServer.RemoveMNTItem(session);
+                Assert.DoesNotContain(session, NetworkHandler._hServer.GetMNTList());
+                Assert.True(Monitors.Eventually(() => NetworkHandler._hServer.GetMNTList().Count == 1 && monitors.First.HasSession));
 
                 // a stopped session stays stopped
                 Assert.True(NetworkHandler.StopSession(first));

@@ -99,6 +99,10 @@ namespace SignageMonitor.SDK.Tests
                 Assert.True(NetworkHandler.Request(first, MdmCommand.SendData, Encoding.UTF8.GetBytes("SDT status"), out response));
                 Assert.StartsWith("SDT OK GP4_FHD_32 03.01.05", ProtocolParser.DiagnosisParse(Encoding.UTF8.GetBytes(response)).Payload);
 
+                int asked = monitors.First.Received.Count(c => c == "GST");
+                NetworkHandler._hServer.ProcessSendData(first, ProtocolBuilder.BuildFrame(PacketType.RC, Encoding.UTF8.GetBytes("GST")));
+                Assert.True(Monitors.Eventually(() => monitors.First.Received.Count(c => c == "GST") == asked + 1));
+
                 Assert.True(NetworkHandler.Request(first, "XYZ", null, out response));
                 Assert.Equal("101", response);
                 Assert.DoesNotContain("XYZ", monitors.First.Received);
@@ -153,6 +157,9 @@ namespace SignageMonitor.SDK.Tests
                 {
                     client.Connect(IPAddress.Loopback, Constants.SERVER_PORT_NUM);
                     byte[] frame = ProtocolBuilder.BuildFrame(PacketType.DG, Encoding.UTF8.GetBytes("SDT OK split"));
+                    NetworkInterface sender = Monitors.Interface("127.0.0.4");
+                    Assert.True(Monitors.Eventually(() => HasSession(sender)));
+                    NetworkHandler._hServer.SetPacketObjectOption(sender, Constants.PACKET_OBJECT_NET_PROTOCOL);
                     client.GetStream().Write(frame, 0, 7);
                     client.GetStream().Flush();
                     System.Threading.Thread.Sleep(200);
@@ -162,6 +169,7 @@ namespace SignageMonitor.SDK.Tests
                 ReceiveEventArgs e = Assert.Single(received);
                 Assert.Equal("SDT OK split", Assert.IsType<DiagnosisCommandResponse>(e.Data).Payload);
                 Assert.Equal(IPAddress.Parse("127.0.0.4"), e.IP);
+                Assert.Equal(Constants.PACKET_OBJECT_NET_PROTOCOL, e.PacketObjectOption);
             }
             finally
             {
