@@ -312,15 +312,19 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             readEventArgs.AcceptSocket = client;
             NetworkInterface inf = new NetworkInterface() { IPAddress = ((IPEndPoint)client.RemoteEndPoint).Address.ToString(), ConnectionType = "NETWORK" };
 
-            _rwLock.AcquireWriterLock(Timeout.Infinite);
-            try
+            // a monitor of the recovery list keeps its entry; a new one joins the list
+            lock (_recoveryList)
             {
-                // a monitor of the recovery list keeps its entry; a new one joins the list
                 if (checkRecoveryList(inf))
                     inf = _recoveryList.Find(n => n.IPAddress == inf.IPAddress);
                 else
                     _recoveryList.Add(inf);
-                token.Interface = inf;
+            }
+            token.Interface = inf;
+
+            _rwLock.AcquireWriterLock(Timeout.Infinite);
+            try
+            {
                 // a new session of the same monitor replaces the old one
                 AsyncUserToken old;
                 if (ClientSessions.TryGetValue(inf, out old))
