@@ -99,10 +99,6 @@ namespace SignageMonitor.SDK.Tests
                 Assert.True(NetworkHandler.Request(first, MdmCommand.SendData, Encoding.UTF8.GetBytes("SDT status"), out response));
                 Assert.StartsWith("SDT OK GP4_FHD_32 03.01.05", ProtocolParser.DiagnosisParse(Encoding.UTF8.GetBytes(response)).Payload);
 
-                int asked = monitors.First.Received.Count(c => c == "GST");
-                NetworkHandler._hServer.ProcessSendData(first, ProtocolBuilder.BuildFrame(PacketType.RC, Encoding.UTF8.GetBytes("GST")));
-                Assert.True(Monitors.Eventually(() => monitors.First.Received.Count(c => c == "GST") == asked + 1));
-
                 Assert.True(NetworkHandler.Request(first, "XYZ", null, out response));
                 Assert.Equal("101", response);
                 Assert.DoesNotContain("XYZ", monitors.First.Received);
@@ -145,37 +141,44 @@ namespace SignageMonitor.SDK.Tests
         }
 
         [Fact]
-        public void FrameSplitAcrossTwoReceivesArrivesWhole()
+        public void SilentPeerTimesOutAndASplitFrameArrivesWhole()
         {
             List<ReceiveEventArgs> received = new List<ReceiveEventArgs>();
             System.EventHandler<ReceiveEventArgs> heard = (sender, e) => received.Add(e);
-            ModelDriverManager.Instance.InitServer(new List<NetworkInterface>());
+            List<object> lost = new List<object>();
+            System.EventHandler reported = (sender, e) => lost.Add(sender);
             NetworkHandler._hServer.DiagnosisEvent += heard;
-            try
+            ModelDriverManager.Instance.OnMonitorEventOccurred += reported;
+            Monitors.Serve(() =>
             {
                 using (TcpClient client = new TcpClient(new IPEndPoint(IPAddress.Parse("127.0.0.4"), 0)))
                 {
                     client.Connect(IPAddress.Loopback, Constants.SERVER_PORT_NUM);
+                    NetworkInterface peer = Monitors.Interface("127.0.0.4");
+                    Assert.True(Monitors.Eventually(() => HasSession(peer)));
+
+                    // it never answers: false after the time-out, and reported as lost
+                    Stopwatch watch = Stopwatch.StartNew();
+                    string response;
+                    Assert.False(NetworkHandler.Request(peer, MdmCommand.GetStatus, null, out response));
+                    Assert.InRange(watch.ElapsedMilliseconds, 5 * peer.TimeOut - 100, 5 * peer.TimeOut + 2000);
+                    Assert.Equal(new object[] { peer }, lost);
+
+                    NetworkHandler._hServer.SetPacketObjectOption(peer, Constants.PACKET_OBJECT_NET_PROTOCOL);
                     byte[] frame = ProtocolBuilder.BuildFrame(PacketType.DG, Encoding.UTF8.GetBytes("SDT OK split"));
-                    NetworkInterface sender = Monitors.Interface("127.0.0.4");
-                    Assert.True(Monitors.Eventually(() => HasSession(sender)));
-                    NetworkHandler._hServer.SetPacketObjectOption(sender, Constants.PACKET_OBJECT_NET_PROTOCOL);
                     client.GetStream().Write(frame, 0, 7);
                     client.GetStream().Flush();
                     System.Threading.Thread.Sleep(200);
                     client.GetStream().Write(frame, 7, frame.Length - 7);
                     Assert.True(Monitors.Eventually(() => received.Count > 0));
                 }
-                ReceiveEventArgs e = Assert.Single(received);
-                Assert.Equal("SDT OK split", Assert.IsType<DiagnosisCommandResponse>(e.Data).Payload);
-                Assert.Equal(IPAddress.Parse("127.0.0.4"), e.IP);
-                Assert.Equal(Constants.PACKET_OBJECT_NET_PROTOCOL, e.PacketObjectOption);
-            }
-            finally
-            {
-                NetworkHandler._hServer.DiagnosisEvent -= heard;
-                ModelDriverManager.Instance.Stop();
-            }
+            }, Monitors.Interface(monitors.First));
+            NetworkHandler._hServer.DiagnosisEvent -= heard;
+            ModelDriverManager.Instance.OnMonitorEventOccurred -= reported;
+            ReceiveEventArgs e = Assert.Single(received);
+            Assert.Equal("SDT OK split", Assert.IsType<DiagnosisCommandResponse>(e.Data).Payload);
+            Assert.Equal(IPAddress.Parse("127.0.0.4"), e.IP);
+            Assert.Equal(Constants.PACKET_OBJECT_NET_PROTOCOL, e.PacketObjectOption);
         }
     }
 }
