@@ -495,7 +495,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         public void ProcessRegisterForClientSocket(NetworkInterface clientInfo)
         {
             clientInfo.InitConnection = true;
-            clientInfo.Status = Enum.State.Connected;
+            StateMachine.AddConnectionInfo(clientInfo);
         }
 
         // wdm 드라이버에 상태정보 갱신을 요청

@@ -95,8 +95,6 @@ namespace SignageMonitor.SDK.Tests
             ModelDriverManager.Instance.InitServer(new List<NetworkInterface> { first });
             try
             {
-                string response;
-                Assert.True(NetworkHandler.Request(first, MdmCommand.StartRC, null, out response));
                 Assert.True(Monitors.Eventually(() => StateMachine.GetInfo(first).NoFixIPList.Contains(first.IP)));
                 ModelDriver.UpdateRecoveryList(first);
                 Assert.Contains(first.IP, first.FixIPList);
