@@ -577,6 +577,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             {
                 return false;
             }
+            StateMachine.RemoveConnectionInfo(inf);
             return true;
         }
         public static bool RecoverySession(NetworkInterface item)
