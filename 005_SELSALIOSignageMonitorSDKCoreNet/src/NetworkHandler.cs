@@ -146,6 +146,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             }
             else if (e.Data is TFCommandResponse)
             {
+                _ccSubString = e.Message;
                 recEvt.Set();
             }
             OnReceiveDataEvent(e);
@@ -166,6 +167,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             // the one-second timer, so TimeOut 1000 means 5000 ticks of the timer but 5000
             // ms of waiting.
             _timeOut = ni.TimeOut * 5;
+            _timeOutCount = 0;
             if (_timer != null)
                 StopTimer();
             _timer = new System.Timers.Timer(1000);
@@ -184,8 +186,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         {
             Logger.Log.DebugFormat("count is {0}", _timeOutCount);
 
-            // _timeOutCount is never reset here, so after the first expiry later timers stop on
-            // their first tick.
             if (_timeOutCount >= _timeOut)
             {
                 StopTimer();
@@ -250,8 +250,11 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
                 if (cliCommandCode.Equals(MdmCommand.StopRC))
                 {
-                    // Closing the shared server ends every session, not only the one for inf.
-                    _hServer.Close();
+                    // Only inf's session ends, and it is not recovered; the other sessions stay.
+                    _hServer.DeleteRecoveryList(inf);
+                    using (SocketAsyncEventArgs session = _hServer.GetCurrentNetworkInfo(inf))
+                        if (session != null)
+                            _hServer.RemoveMNTItem(session);
                     StateMachine.RemoveConnectionInfo(inf);
                 }
                 return true;
@@ -350,6 +353,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             }
             catch (Exception ex)
             {
+                Locker.Decrease(info);
                 Logger.Log.DebugFormat("RegisterMACAddress is failed !!! , addr is {0}", info.IP);
             }
         }
@@ -413,15 +417,14 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                     }
                     check = false;
                     // Toggles the device's own IP in its FixIPList: any matching entries are
-                    // removed, otherwise the IP is added. Removing inside the forward loop skips
-                    // the element after each removal.
+                    // removed, otherwise the IP is added.
                     if (info.FixIPList.Count > 0)
                     {
                         for(int i = 0; i < info.FixIPList.Count; i++)
                         {
                             if(info.FixIPList[i].Equals(info.IP))
                             {
-                                info.FixIPList.RemoveAt(i);
+                                info.FixIPList.RemoveAt(i--);
                                 check = true;
                             }    
                         }
@@ -439,6 +442,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             }
             catch (Exception ex)
             {
+                Locker.Decrease(info);
                 Logger.Log.DebugFormat("CheckMNTList is failed !!! , addr is {0}", info.IP);
             }
         }
@@ -497,8 +501,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
             WOLCommandResponse results = (WOLCommandResponse)ProtocolParser.WOLParse(_recDataStr);
 
-            // Success is reported only when the parsed reply has a valid code, even though
-            // cliResponse already says Succeed.
+            // Success is reported only when the parsed reply has a valid code.
+            if (!results.PkValidHECode)
+                cliResponse = Json.WolResponse.Failed;
             return results.PkValidHECode == true;
         }
 
@@ -667,9 +672,9 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
             NetworkInterface besideInfo = StateMachine.GetInfo(item);
 
-            // GetInfo may return null, which throws here; status is copied only when the stored
-            // entry is not disconnected.
-            if (besideInfo.IP.Equals(item.IP))
+            // GetInfo gives null for a monitor with no saved entry; status is copied only when the
+            // stored entry is not disconnected.
+            if (besideInfo != null && besideInfo.IP.Equals(item.IP))
             {
                 if (besideInfo.Status != Enum.State.Disconnected)
                 {

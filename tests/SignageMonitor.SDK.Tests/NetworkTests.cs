@@ -89,7 +89,7 @@ namespace SignageMonitor.SDK.Tests
         [Fact]
         public void CommandsGetTheMonitorsAnswers()
         {
-            NetworkInterface first = Monitors.Interface(monitors.First);
+            NetworkInterface first = Monitors.Interface(monitors.First), second = Monitors.Interface(monitors.Second);
             Monitors.Serve(() =>
             {
                 string response;
@@ -110,6 +110,7 @@ namespace SignageMonitor.SDK.Tests
                 try
                 {
                     Assert.True(NetworkHandler.Request(first, Encoding.UTF8.GetBytes(TransFileCommand.GetCommand("Start") + " report.txt"), out response));
+                    Assert.StartsWith("FTS", ProtocolParser.ControlParse(response).Payload);
                     Assert.True(Monitors.Eventually(() => transfers.Count > 0));
                 }
                 finally
@@ -118,10 +119,13 @@ namespace SignageMonitor.SDK.Tests
                 }
                 Assert.Equal("FTS", Assert.Single(transfers).Command);
 
-                // StopRC sent on the session ends it
+                // StopRC sent on the session ends it, and only it
                 Assert.True(NetworkHandler.Request(first, MdmCommand.StopRC, null, out response));
                 Assert.True(Monitors.Eventually(() => !monitors.First.HasSession));
-            }, first);
+                System.Threading.Thread.Sleep(2 * Constants.CONNECTION_TIMEOUT);
+                Assert.False(monitors.First.HasSession);
+                Assert.True(monitors.Second.HasSession && HasSession(second));
+            }, first, second);
         }
 
         [Fact]
