@@ -227,8 +227,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 						','
 					}));
 				}
-				// The same response object is passed again, so its State and Value carry over from
-				// the first query unless the plug-in overwrites them.
+				// A new response, so nothing of the first query's carries over.
+				mDMControlResponse = new MDMControlResponse();
 				mDMControlRequest.ModelName = "GP4_UHD_43";
 				this.Request(mDMControlRequest, ref mDMControlResponse);
 				if (mDMControlResponse.Successful)
