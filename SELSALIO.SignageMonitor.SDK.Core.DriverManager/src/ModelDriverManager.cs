@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using SELSALIO.SignageMonitor.SDK.Core.CommonDriver;
 using SELSALIO.SignageMonitor.SDK.Core.LogManager;
 using SELSALIO.SignageMonitor.SDK.Core.IPlugIn;
@@ -28,12 +27,10 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 
 		public event EventHandler OnMonitorEventOccurred
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
 				onMonitorEventOccurred += value;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
 				onMonitorEventOccurred -= value;
@@ -45,27 +42,23 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// </summary>
 		public static ModelDriverManager Instance
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return instance;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		static ModelDriverManager()
 		{
 			// The type initializer runs once, so every caller shares this single instance.
 			instance = new ModelDriverManager();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private ModelDriverManager()
 		{
 			_loadedPlugins = new List<DriverPlugInWrapper>();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitMDM()
 		{
 			this.LoadPlugins();
@@ -74,7 +67,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// <summary>
 		/// Starts the monitor server and the control session of each listed monitor.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitServer(List<NetworkInterface> list)
 		{
 			new NetworkHandler().StartServer(list);
@@ -87,7 +79,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// <summary>
 		/// Stops the monitors' sessions and the server.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Stop()
 		{
 			List<NetworkInterface> monitors = NetworkHandler._hServer.GetRecoveryList();
@@ -104,7 +95,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			NetworkHandler._hServer.Close();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetModelList()
 		{
 			lock (this._lock)
@@ -116,7 +106,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// <summary>
 		/// Features of the model from the plug-in that supports it, or null.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetFeatureList(string modelName)
 		{
 			lock (this._lock)
@@ -126,7 +115,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetAllowedSoftwareVersion(string modelName)
 		{
 			lock (this._lock)
@@ -141,7 +129,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// </summary>
 		/// <param name="request"> Request message</param>
 		/// <returns>Supported MCU feature parameters</returns>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IDictionary<string, IList<string>> GetParametersOfFeature(MDMControlRequest request)
 		{
 			IDictionary<string, IList<string>> result;
@@ -154,26 +141,22 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 				}
 				else
 				{
-					object @lock = this._lock;
-					checked
+					// The lock guards iteration over the loaded plug-ins against concurrent
+					// access through the shared instance.
+					lock (this._lock)
 					{
-						// The lock guards iteration over the loaded plug-ins against concurrent
-						// access through the shared instance.
-						lock (@lock)
+						int count = this._loadedPlugins.Count;
+						int k = 0;
+						while (k < count)
 						{
-							int count = this._loadedPlugins.Count;
-							int k = 0;
-							while (k < count)
+							// Only the first matching plug-in is asked; returning from inside
+							// the lock block still releases the lock.
+							if (this._loadedPlugins[k].IsModelSupported(request.ModelName))
 							{
-								// Only the first matching plug-in is asked; returning from inside
-								// the lock block still releases the lock.
-								if (this._loadedPlugins[k].IsModelSupported(request.ModelName))
-								{
-									result = this._loadedPlugins[k].GetParametersOfFeature(request);
-									return result;
-								}
-								k++;
+								result = this._loadedPlugins[k].GetParametersOfFeature(request);
+								return result;
 							}
+							k++;
 						}
 					}
 					// Reached when no loaded plug-in supports the model; callers cannot tell this
@@ -181,11 +164,11 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 					result = null;
 				}
 			}
-			catch (Exception expr_145)
+			catch (Exception ex)
 			{
 				// Any exception, including one while reading the plug-in list, is logged and
 				// turned into a null result.
-				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.c(expr_145), new object[]
+				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.ExceptionText(ex), new object[]
 				{
 					"GetParameterOfFeature"
 				});
@@ -201,47 +184,46 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// <param name="port"> Port</param>
 		/// <param name="timeOut"> Timeout</param>
 		/// <param name="foundMonitors"> List of monitors</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SearchMonitors(string keyword, int port, int timeOut, out IList<string> foundMonitors)
 		{
 			List<string> list = null;
 			try
 			{
 				list = new List<string>();
-				MDMControlRequest mDMControlRequest = new MDMControlRequest();
-				mDMControlRequest.MessageType = MDMMessageType.RequestSearch;
-				mDMControlRequest.SearchKeyword = keyword;
-				mDMControlRequest.TimeOut = timeOut;
-				mDMControlRequest.NetworkInterface = new NetworkInterface() { Port = port };
-				MDMControlResponse mDMControlResponse = new MDMControlResponse();
+				MDMControlRequest request = new MDMControlRequest();
+				request.MessageType = MDMMessageType.RequestSearch;
+				request.SearchKeyword = keyword;
+				request.TimeOut = timeOut;
+				request.NetworkInterface = new NetworkInterface() { Port = port };
+				MDMControlResponse response = new MDMControlResponse();
 				// The search is sent once per listed model, and the results of both queries are
 				// combined into one list.
-				mDMControlRequest.ModelName = "GP4_FHD_32";
-				this.Request(mDMControlRequest, ref mDMControlResponse);
-				if (mDMControlResponse.Successful)
+				request.ModelName = "GP4_FHD_32";
+				this.Request(request, ref response);
+				if (response.Successful)
 				{
 					// A Value of "A,B" adds two entries, "A" and "B"; an empty Value adds one
 					// empty string.
-					list.AddRange(mDMControlResponse.Value.Split(new char[]
+					list.AddRange(response.Value.Split(new char[]
 					{
 						','
 					}));
 				}
 				// A new response, so nothing of the first query's carries over.
-				mDMControlResponse = new MDMControlResponse();
-				mDMControlRequest.ModelName = "GP4_UHD_43";
-				this.Request(mDMControlRequest, ref mDMControlResponse);
-				if (mDMControlResponse.Successful)
+				response = new MDMControlResponse();
+				request.ModelName = "GP4_UHD_43";
+				this.Request(request, ref response);
+				if (response.Successful)
 				{
-					list.AddRange(mDMControlResponse.Value.Split(new char[]
+					list.AddRange(response.Value.Split(new char[]
 					{
 						','
 					}));
 				}
 			}
-			catch (Exception expr_122)
+			catch (Exception ex)
 			{
-				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.c(expr_122), new object[]
+				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.ExceptionText(ex), new object[]
 				{
 					"SearchMonitors"
 				});
@@ -259,7 +241,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// </summary>
 		/// <param name="req"> Request message</param>
 		/// <param name="res"> Response message</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Request(MDMControlRequest req, ref MDMControlResponse res)
 		{
 			try
@@ -270,34 +251,30 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 				{
 					this.LoadPlugins();
 				}
-				object @lock = this._lock;
-				checked
+				lock (this._lock)
 				{
-					lock (@lock)
+					int count = this._loadedPlugins.Count;
+					int k = 0;
+					while (k < count)
 					{
-						int count = this._loadedPlugins.Count;
-						int k = 0;
-						while (k < count)
+						// The first plug-in that claims the model handles the request and the
+						// loop stops, so plug-in order decides which driver wins.
+						if (this._loadedPlugins[k].IsModelSupported(req.ModelName))
 						{
-							// The first plug-in that claims the model handles the request and the
-							// loop stops, so plug-in order decides which driver wins.
-							if (this._loadedPlugins[k].IsModelSupported(req.ModelName))
-							{
-								this._loadedPlugins[k].Request(req, ref res);
-								break;
-							}
-							k++;
+							this._loadedPlugins[k].Request(req, ref res);
+							break;
 						}
+						k++;
 					}
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				// Failures are only logged, and res is left as it was before the call or as the
 				// plug-in partly filled it.
-				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.c(ex2), new object[]
+				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.ExceptionText(ex), new object[]
 				{
-					ex2.ToString(),
+					ex.ToString(),
 					"MDMRequest"
 				});
 			}
@@ -306,7 +283,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// <summary>
 		/// Creates each IDriverPlugIn class of the assemblies in the manager's folder.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadModelPlugins()
 		{
 			string folder = Path.GetDirectoryName(typeof(ModelDriverManager).Assembly.Location);
@@ -335,7 +311,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadPlugins()
 		{
 			lock (this._lock)
@@ -348,7 +323,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		}
 
 		// a plug-in's monitor event goes on to the caller's handlers
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void plugin_OnMonitorEventOccurred(object sender, EventArgs e)
 		{
 			EventHandler handler = this.onMonitorEventOccurred;
@@ -358,7 +332,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RegisterEventHandler(ref EventHandler e)
 		{
 			this.OnMonitorEventOccurred += e;
@@ -375,12 +348,10 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 
 		public event EventHandler OnMonitorEventOccurred
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
 				onMonitorEventOccurred += value;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
 				onMonitorEventOccurred -= value;
@@ -391,26 +362,22 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// Initializes a new instance of the DriverPlugInWrapper class which has specified the IDriverPlugIn instance.
 		/// </summary>
 		/// <param name="plugin">IDriverPlugIn plugin instance.</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DriverPlugInWrapper(IDriverPlugIn plugin)
 		{
 			// The wrapper forwards every call to this plug-in.
 			this._plugin = plugin;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetSupportModels()
 		{
 			return this._plugin.GetSupportModels();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<string> GetSupportFeatures(string modelName)
 		{
 			return this._plugin.GetSupportFeatures(modelName);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetAllowedSoftwareVersion(string modelName)
 		{
 			return this._plugin.GetAllowedSoftwareVersion(modelName);
@@ -421,7 +388,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// </summary>
 		/// <param name="request"> Request </param>
 		/// <returns>Supported MCU feature parameters</returns>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IDictionary<string, IList<string>> GetParametersOfFeature(MDMControlRequest request)
 		{
 			IDictionary<string, IList<string>> result;
@@ -433,7 +399,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 			catch (Exception ex)
 			{
-				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.c(ex), new object[]
+				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.ExceptionText(ex), new object[]
 				{
 					ex.ToString(),
 					"GetParameterOfFeature"
@@ -443,7 +409,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsModelSupported(string modelName)
 		{
 			// The plug-in names model families: GP4_FHD_32 is supported when GP4 is.
@@ -455,7 +420,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 		/// </summary>
 		/// <param name="req"> Request</param>
 		/// <param name="res"> Response</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Request(MDMControlRequest req, ref MDMControlResponse res)
 		{
 			try
@@ -466,7 +430,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 			catch (Exception ex)
 			{
-				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.c(ex), new object[]
+				Logger.WriteLog(MessageLevel.ERROR, LogDomain.MODEL_DRIVER, DebugTracer.ExceptionText(ex), new object[]
 				{
 					ex.ToString(),
 					"Request"
@@ -474,7 +438,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Initialize(Assembly assembly)
 		{
 			this._plugin.OnMonitorEventOccurred += this.plugin_OnMonitorEventOccurred;
@@ -482,14 +445,12 @@ namespace SELSALIO.SignageMonitor.SDK.Core.DriverManager
 			Logger.Instance.Debug("Driver plug-in loaded from " + assembly.FullName);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Release()
 		{
 			this._plugin.OnMonitorEventOccurred -= this.plugin_OnMonitorEventOccurred;
 			this._plugin.Release();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void plugin_OnMonitorEventOccurred(object sender, EventArgs e)
 		{
 			EventHandler handler = this.onMonitorEventOccurred;

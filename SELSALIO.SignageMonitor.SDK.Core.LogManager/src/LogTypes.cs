@@ -38,7 +38,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.CommonDriver
         /// <summary>
         /// Text of an exception for the log: its type, message and the method that threw it.
         /// </summary>
-        public static string c(Exception ex)
+        public static string ExceptionText(Exception ex)
         {
             return string.Format("{0}: {1} (in {2})", ex.GetType().FullName, ex.Message, ex.TargetSite);
         }
