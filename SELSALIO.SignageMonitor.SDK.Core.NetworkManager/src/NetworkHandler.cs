@@ -210,7 +210,6 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
         private static bool RequestControl(NetworkInterface inf, string cliCommandCode, byte[] cliCommand, out string cliResponse)
         {
             int result = -1;
-            int strLen = 0;
             ControlCommandResponse ccResp;
             cliResponse = null;
 
@@ -232,7 +231,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 }
 
                 Tuple<int, IPAddress, int, byte[]> param = new Tuple<int, IPAddress, int, byte[]>(result, inf.IP, inf.Port, cliCommand);
-                byte[] strBuffer = (byte[])ProtocolBuilder.BuildPacket(PacketType.RC, param);
+                byte[] strBuffer = ProtocolBuilder.BuildPacket(PacketType.RC, param);
                 // Throws KeyNotFoundException when inf has no session on the server.
                 _hServer.ClientSessions[inf].Server.Send(strBuffer);
 
@@ -244,9 +243,8 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                     NotifyHandler.TimeOutHandling(inf, ConnectionType.control);
                     return false;
                 }
-                ccResp = (ControlCommandResponse)ProtocolParser.ControlParse(_ccSubString);
+                ccResp = ProtocolParser.ControlParse(_ccSubString);
                 cliResponse = ccResp.ToString();
-                strLen = BitConverter.ToInt32(ccResp.Header.length, 0);
 
                 if (cliCommandCode.Equals(MdmCommand.StopRC))
                 {
@@ -270,12 +268,12 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
             if (cliCommand == null )
             {
-                return - 1 ;
+                return -1;
             }
 
             if (inf == null)
             {
-                return - 1 ;
+                return -1;
             }
 
             return 0;
@@ -293,7 +291,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             using (_commandClient = CreateTimeOutTcpClient(inf))
             {
                 Tuple<int, IPAddress, int, byte[]> param = new Tuple<int, IPAddress, int, byte[]>(0, inf.IP, inf.Port, cliCommand);
-                byte[] strBuffer = (byte[])ProtocolBuilder.BuildPacket(PacketType.DG, param);
+                byte[] strBuffer = ProtocolBuilder.BuildPacket(PacketType.DG, param);
                 _hServer.ClientSessions[inf].Server.Send(strBuffer);
 
                 StartTimer(inf);
@@ -306,7 +304,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 // The diagnosis reply is read from _subString, the shared text that the
                 // file-transfer handler also writes.
                 byteArray = Encoding.UTF8.GetBytes(_subString);
-                DiagnosisCommandResponse dgResp = (DiagnosisCommandResponse)ProtocolParser.DiagnosisParse(byteArray);
+                DiagnosisCommandResponse dgResp = ProtocolParser.DiagnosisParse(byteArray);
                 cliResponse = dgResp.ToString();
             }
             return true;
@@ -351,7 +349,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 res.Data.Command = MdmCommand.RegisterMacResponse;
                 res.Data.Data = responseMsg ;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Locker.Decrease(info);
                 Logger.Log.DebugFormat("RegisterMACAddress is failed !!! , addr is {0}", info.IP);
@@ -384,7 +382,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                     Locker.Decrease(info);
                     return;
                 }
-                MNTCommandResponse results = (MNTCommandResponse)ProtocolParser.MNTParse(response);
+                MNTCommandResponse results = ProtocolParser.MNTParse(response);
                 res.Data.Command = MdmCommand.MNTListResponse;
                 List<int> TempList = new List<int>();
                 bool check;
@@ -399,8 +397,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                     // e.g. 3,1,3 becomes 3,1.
                     for (int i = 0; i < results.FixCount; i++)
                     {
-                        bool find;
-                        find = false;
+                        bool find = false;
                         foreach (int FixIPIndex in TempList)
                         {
                             if (results.FixIPList[i] == FixIPIndex)
@@ -440,7 +437,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 res.Data.FixIPList = TempList;
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Locker.Decrease(info);
                 Logger.Log.DebugFormat("CheckMNTList is failed !!! , addr is {0}", info.IP);
@@ -489,9 +486,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
 
         public static bool WOLRequest(NetworkInterface inf, out string cliResponse)
         {
-            byte[] btWolBuffer = null;
-
-            btWolBuffer = ProtocolBuilder.BuildWOLPacket(inf);
+            byte[] btWolBuffer = ProtocolBuilder.BuildWOLPacket(inf);
             cliResponse = Json.WolResponse.Succeed;
             if (!RequestSocket.Request(inf, btWolBuffer, out _recDataStr))
             {
@@ -499,12 +494,12 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
                 return false;
             }
 
-            WOLCommandResponse results = (WOLCommandResponse)ProtocolParser.WOLParse(_recDataStr);
+            WOLCommandResponse results = ProtocolParser.WOLParse(_recDataStr);
 
             // Success is reported only when the parsed reply has a valid code.
             if (!results.PkValidHECode)
                 cliResponse = Json.WolResponse.Failed;
-            return results.PkValidHECode == true;
+            return results.PkValidHECode;
         }
 
         private static TcpClient CreateTimeOutTcpClient(NetworkInterface inf)
@@ -559,17 +554,14 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             byte[] cliCommand = ControlCommand.GetCommand(MdmCommand.StartRC);
             if (RequestSocket.Request(inf, cliCommand, out _ccSubString) == false)
             {
-                ConnectionType ct = ConnectionType.control;
-
-                NotifyHandler.TimeOutHandling(inf, ct);
+                NotifyHandler.TimeOutHandling(inf, ConnectionType.control);
                 return false;
             }
 
             StartTimer(inf);
             if (recEvt.WaitOne(_timeOut) == false)
             {
-                ConnectionType ct = ConnectionType.control;
-                NotifyHandler.TimeOutHandling(inf, ct);
+                NotifyHandler.TimeOutHandling(inf, ConnectionType.control);
                 return false;
             }
             return true;
@@ -617,9 +609,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             StartTimer(inf);
             if (recEvt.WaitOne(_timeOut) == false)
             {
-                ConnectionType ct = ConnectionType.control;
-
-                NotifyHandler.TimeOutHandling(inf, ct);
+                NotifyHandler.TimeOutHandling(inf, ConnectionType.control);
                 return false;
             }
 
