@@ -38,7 +38,7 @@ namespace SELSALIO.SignageMonitor.SDK.Core.NetworkManager
             // Matches by AcceptSocket reference and returns the most recently pushed match, or
             // null.
             var find = _Pool.ToList().Where(p => p.AcceptSocket == item.AcceptSocket);
-                     return find.ToList().Count > 0 ? find.First() : null;
+            return find.ToList().Count > 0 ? find.First() : null;
         }
     }
 }
